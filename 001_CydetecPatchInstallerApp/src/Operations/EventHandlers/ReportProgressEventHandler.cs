@@ -1,0 +1,10 @@
+using System;
+using Cydetec.Patch.InstallerApp.Operations.EventHandlers.ProgressStates;
+
+namespace Cydetec.Patch.InstallerApp.Operations.EventHandlers
+{
+    /**
+     * Delegate that handles the event when an asynchronous process ha sreported progress.
+     */
+    public delegate void ReportProgressEventHandler(Object sender, EventArgs e, int percentageComplete, BaseStateColor state = null);
+}

@@ -1,0 +1,20 @@
+using Cydetec.Patch.InstallerApp.Model.Component;
+
+namespace Cydetec.Patch.InstallerApp.PathWildcardResolver
+{
+    /// <summary>
+    /// Resolves {InstallDirectory} to the component's registry install location.
+    /// </summary>
+    public class InstallDirectoryPathResolver : IPathWildcardResolver
+    {
+        public string GetPath(ComponentModel installationPath)
+        {
+            return installationPath.InstallationInformation.InstallLocation;
+        }
+
+        public string GetWildcard()
+        {
+            return "InstallDirectory";
+        }
+    }
+}

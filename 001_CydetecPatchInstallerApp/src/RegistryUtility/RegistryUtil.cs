@@ -1,0 +1,61 @@
+using System;
+using System.IO;
+using System.Linq;
+using Microsoft.Win32;
+using Cydetec.Patch.InstallerApp.Exceptions;
+using Cydetec.Patch.InstallerApp.Extensions;
+using Cydetec.Patch.InstallerApp.Languages;
+using Cydetec.Patch.InstallerApp.Model;
+using Cydetec.Patch.InstallerApp.Operations;
+
+namespace Cydetec.Patch.InstallerApp.RegistryUtility
+{
+    /// <summary>
+    /// Looks up installed programs in the machine-wide Uninstall registry key by display name.
+    /// </summary>
+    public class RegistryUtil : BaseObject
+    {
+        public virtual RegistryInformation GetInstallationInformation(string componentName)
+        {
+            Guard.ThrowIfNullOrEmpty<ArgumentNullException>(componentName, nameof(componentName));
+
+            RegistryKey registryKey = Registry.LocalMachine;
+            // On 64-bit Windows only the 32-bit registry view under Wow6432Node is searched, so
+            // 64-bit installs are not found.
+            string subKey = Environment.Is64BitOperatingSystem ? "Software\\Wow6432Node\\Microsoft\\Windows\\CurrentVersion\\Uninstall" : "Software\\Microsoft\\Windows\\CurrentVersion\\Uninstall";
+            var keys = registryKey?.OpenSubKey(subKey)
+                ?.GetSubKeyNames()
+                .Select((x) =>
+                {
+                    RegistryKey registryKey2 = registryKey.OpenSubKey(subKey + "\\" + x);
+                    return new
+                    {
+                        Name = (string)registryKey2?.GetValue("DisplayName"),
+                        AppVersion = (object)registryKey2?.GetValue("DisplayVersion"),
+                        Publisher = (string)registryKey2?.GetValue("Publisher"),
+                        InstallLocation = (string)registryKey2?.GetValue("InstallLocation"),
+                        UninstallString = registryKey2?.GetValue("UninstallString") as string
+                    };
+                })
+                .Where(x => x.Name != null)
+                .OrderBy(x => x.Name)
+                .ToList();
+
+            // A match needs a trimmed, case-insensitive name, an existing install folder and a
+            // non-empty uninstall string, and the first by name wins.
+            var registryInfo = keys?.Where(a => a.Name.Trim().Equals(componentName.Trim(), StringComparison.InvariantCultureIgnoreCase)).Where(x => Directory.Exists(x.InstallLocation)).Where(x => !string.IsNullOrEmpty(x.UninstallString)).FirstOrDefault();
+            if (string.IsNullOrEmpty(registryInfo?.InstallLocation) || !Directory.Exists(registryInfo?.InstallLocation))
+            {
+                throw new ComponentNotInstalledException(string.Format(ResourceMap.RegistryUtil_ComponentNotInstalledError, componentName));
+            }
+
+            return new RegistryInformation()
+            {
+                AppVersion = new Version(registryInfo.AppVersion.ToString()),
+                InstallLocation = registryInfo.InstallLocation,
+                Name = registryInfo.Name,
+                Publisher = registryInfo.Publisher
+            };
+        }
+    }
+}

@@ -1,0 +1,24 @@
+using ConfigurationJob.Application.Common.Queries;
+
+namespace ConfigurationJob.Application.Jobs.Queries.GetJobsToRetrigger;
+
+/// <summary>
+/// Returns restart candidates straight from the repository, which does the selection and mapping.
+/// </summary>
+public class GetJobsToRetriggerQueryHandler : IQueryHandler<GetJobsToRetriggerQuery, List<RetriggerJobResult>>
+{
+    private IJobRepositoryAsync _jobRepositoryAsync;
+
+    public GetJobsToRetriggerQueryHandler(IJobRepositoryAsync jobRepositoryAsync)
+    {
+        this._jobRepositoryAsync = jobRepositoryAsync;
+    }
+
+    public async Task<List<RetriggerJobResult>> Handle(GetJobsToRetriggerQuery request, CancellationToken cancellationToken)
+    {
+        // The folder list is passed on unchanged, null included.
+        var result = await _jobRepositoryAsync.GetJobsToRetrigger(request.InFolders, cancellationToken);
+
+        return result;
+    }
+}
