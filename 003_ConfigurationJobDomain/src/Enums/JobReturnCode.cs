@@ -97,6 +97,13 @@ public enum JobReturnCode : int
     ACTION_FEATURE_NOT_SUPPORT = -1034,
     ACTION_FEATURE_HW_NOT_MATCH = -1035,
     ACTION_FEATURE_HW_NOT_MATCH_BUT_RADIO_HAS_BEEN_UPGRADED = -1036,
+    MissingSiteFile = -1037,
+    DN_INVALID_INCOMPATIBLE_PERSONALITY_FILE = -1038,
+    DN_RADIO_STATUS_MISMATCH_ALUS = -1039,
+    Device_radio_personality_manager_process_is_busy = -1040,
+    AlusFirmwareMismatch = -1041,
+    AlusProgrammingDeviceMismatch = -1042,
+    AlusBadRecordConfiguration = -1043,
     /// <summary>
     /// Codes in the minus fifteen thousand range carry the JP prefix.
     /// </summary>

@@ -4,9 +4,9 @@ namespace ConfigurationJob.Infrastructure.ConfigurationHelper;
 
 using Microsoft.Extensions.Configuration;
 
-public class ConfigurationHelper
+public static class ConfigurationHelper
 {
-    public static int GetPortFromConfiguration(IConfiguration configuration)
+    public static int GetPortFromConfiguration(this IConfiguration configuration)
     {
         // A missing or empty Port throws. A non-numeric value fails during conversion instead of
         // returning null.

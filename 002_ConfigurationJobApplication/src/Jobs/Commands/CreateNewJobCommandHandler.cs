@@ -4,6 +4,7 @@ using ConfigurationJob.Domain.Entities;
 using FluentValidation;
 using MediatR;
 using Microsoft.EntityFrameworkCore;
+using Task = System.Threading.Tasks.Task;
 
 namespace ConfigurationJob.Application.Jobs.Commands;
 

@@ -1,6 +1,6 @@
 using ConfigurationJob.Application.Common.Commands;
 using ConfigurationJob.Application.Common.Responses;
-using ConfigurationJob.Application.Jobs.Queries.GetRadioJobExecutionMatrix;
+using ConfigurationJob.Domain.Entities;
 using ConfigurationJob.Domain.Enums;
 using FluentValidation;
 
@@ -76,7 +76,7 @@ namespace ConfigurationJob.Application.Jobs.Commands
         /// </summary>
         private async Task<bool> IsJobFailed(string uuid, CancellationToken cancellationToken)
         {
-            return (await _jobRepositoryAsync.GetAllAsync(cancellationToken)).Where(x => x.Uuid.Equals(uuid)).Any(j => j.Status == JobStatus.Failed || j.Status == JobStatus.FailedToInitialize);
+            return (await _jobRepositoryAsync.GetAllAsync(cancellationToken)).Where(x => x.Uuid.Equals(uuid)).Any(j => j.Status == JobStatus.JOB_STATUS_FAILED || j.Status == JobStatus.JOB_STATUS_FAILED_TO_INITIALIZE);
         }
 
         private async Task<bool> JobExists(string uuid, CancellationToken cancellationToken)
@@ -94,7 +94,7 @@ namespace ConfigurationJob.Application.Jobs.Commands
 
         private async Task<bool> IsJobRadioStatusNotAlusLocked(string uuid, CancellationToken cancellationToken)
         {
-            return (await _jobRepositoryAsync.GetAllAsync(cancellationToken)).Where(x => x.Uuid.Equals(uuid)).Any(j => j.Radio.AlusLockStatus != AlusLockStatus.Locked);
+            return (await _jobRepositoryAsync.GetAllAsync(cancellationToken)).Where(x => x.Uuid.Equals(uuid)).Any(j => j.Radio.AlusLockStatus != AlusLockStatus.Alus);
         }
 
         private async Task<bool> IsJobRadioStatusNotCodeplugModified(string uuid, CancellationToken cancellationToken)

@@ -1,6 +1,7 @@
 using Microsoft.AspNetCore.Http;
 using Serilog;
 using System.Net;
+using ILogger = Serilog.ILogger;
 
 namespace ConfigurationJob.Web.Middleware
 {

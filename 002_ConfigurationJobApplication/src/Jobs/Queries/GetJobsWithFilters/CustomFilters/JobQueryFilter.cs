@@ -49,7 +49,7 @@ public class JobQueryFilter : IQueryFilter<Job>
     {
         // Comparing with the nullable flag means true keeps supported failures and false keeps
         // everything else, including jobs that did not fail.
-        return x => (x.Status == JobStatus.Failed && !ErrorCodesNotSupportedByTheRetriggeringMechanism.Contains(x.Result.ReturnCode)) == IsErrorCodeSupported;
+        return x => (x.Status == JobStatus.JOB_STATUS_FAILED && !ErrorCodesNotSupportedByTheRetriggeringMechanism.Contains(x.Result.ReturnCode)) == IsErrorCodeSupported;
     }
 
     // Filter : Is Last Job
@@ -68,7 +68,7 @@ public class JobQueryFilter : IQueryFilter<Job>
     // Filter : Is Not Alus Locked
     public Expression<Func<Job, bool>> GetIsNotAlusLockedFilter()
     {
-        return x => (x.Radio.AlusLockStatus != AlusLockStatus.Locked) == IsNotAlusLocked;
+        return x => (x.Radio.AlusLockStatus != AlusLockStatus.Alus) == IsNotAlusLocked;
     }
 
     // Filter: Radio not codeplug modified
