@@ -20,6 +20,16 @@ namespace Cydetec.Patch.InstallerApp.Extensions
             Throw<T>(() => (subject == null), name);
         }
 
+        public static void ThrowIfNull(object subject, string name)
+        {
+            ThrowIfNull<ArgumentNullException>(subject, name);
+        }
+
+        public static void ThrowIfNullOrEmpty(string subject, string name)
+        {
+            ThrowIfNullOrEmpty<ArgumentException>(subject, name);
+        }
+
         public static void ThrowIfNullOrEmpty<T>(string subject, string name) where T : Exception
         {
             // Only null or empty fails; a whitespace-only string passes despite the message.

@@ -1,0 +1,9 @@
+namespace Cydetec.Patch.InstallerApp.Interface
+{
+    /// <summary>
+    /// Copies the files the patch touches into the backup folder.
+    /// </summary>
+    public interface IBackupFilesOperation : IFilesOperation
+    {
+    }
+}
