@@ -11,12 +11,12 @@ namespace System.Management
 {
     public class ManagementObjectSearcher : IDisposable
     {
+        /// <summary>
+        /// Only "SELECT * FROM Win32_Process" is answered, whatever the query says.
+        /// </summary>
         public ManagementObjectSearcher(string queryString)
         {
-            QueryString = queryString;
         }
-
-        public string QueryString { get; }
 
         /// <summary>
         /// One Win32_Process object per process folder under /proc; a process that ends while it
@@ -108,8 +108,6 @@ namespace System.Management
             this.objects = objects;
         }
 
-        public int Count => objects.Count;
-
         public IEnumerator GetEnumerator() => objects.GetEnumerator();
 
         public void Dispose()
@@ -168,8 +166,6 @@ namespace System.Management
         {
             this.properties = properties;
         }
-
-        public int Count => properties.Count;
 
         public IEnumerator GetEnumerator() => properties.GetEnumerator();
     }
