@@ -14,14 +14,15 @@ namespace ConfigurationJob.Infrastructure.Helpers;
 /// </summary>
 public static class RetriggerJobRules
 {
+    private static readonly JobStatus[] FailedStatuses = [JobStatus.JOB_STATUS_FAILED, JobStatus.JOB_STATUS_FAILED_TO_INITIALIZE];
+
     /// <summary>
     /// Jobs listed as restart candidates: the failed ones, including those that failed to
     /// initialize.
     /// </summary>
     public static Expression<Func<JobInfo, bool>> IsVisibleInRetriggerJobs(ApplicationDbContext dbContext)
     {
-        return job => job.JobStatus == JobStatus.JOB_STATUS_FAILED
-                      || job.JobStatus == JobStatus.JOB_STATUS_FAILED_TO_INITIALIZE;
+        return job => FailedStatuses.Contains(job.JobStatus);
     }
 
     /// <summary>
@@ -31,8 +32,7 @@ public static class RetriggerJobRules
     {
         var notSupportedCodes = JobQueryFilter.ErrorCodesNotSupportedByTheRetriggeringMechanism;
 
-        return job => (job.JobStatus == JobStatus.JOB_STATUS_FAILED
-                       || job.JobStatus == JobStatus.JOB_STATUS_FAILED_TO_INITIALIZE)
+        return job => FailedStatuses.Contains(job.JobStatus)
                       && (job.ReturncodeInfo == null || !notSupportedCodes.Contains(job.ReturncodeInfo.ReturnCode))
                       && job.Device.LastJobUuid == job.JobUuid
                       && !dbContext.Set<OtapJob>().Any(otapJob => otapJob.JobInfoUuid == job.JobUuid)
