@@ -101,8 +101,8 @@ public class DmsContext : ApplicationDbContext
             entity.Property(e => e.ProgrammingInterface).HasDefaultValue(1);
             // Explicitly no SQL default, so a job starts with no return code unless one is set.
             entity.Property(e => e.ReturncodeinfoUuid).HasDefaultValueSql(null);
-            // Stored default of -1 for deferrals.
-            entity.Property(e => e.UserDefersAllowed).HasDefaultValueSql("'-1'::integer");
+            // Stored default of -1 for deferrals; the job's own value, 0 included, is always written.
+            entity.Property(e => e.UserDefersAllowed).HasDefaultValueSql("'-1'::integer").ValueGeneratedNever();
 
             // The enum is stored as its integer value, so reordering enum members changes the
             // meaning of stored rows.

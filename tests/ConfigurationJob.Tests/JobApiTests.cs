@@ -34,9 +34,10 @@ public class JobApiTests(ServiceFactory factory) : IAsyncLifetime
         var entry = Assert.Single(body.GetProperty("data").EnumerateArray());
         Assert.Equal("Done", entry.GetProperty("status").GetString());
         Assert.Equal("Radio One", entry.GetProperty("deviceName").GetString());
-        var newJob = Assert.Single(await factory.QueryAsync("SELECT job_uuid, job_status, user_name FROM dms.jobinfo WHERE device_uuid = $1 AND job_uuid <> $2", "dev1", "job1"));
+        var newJob = Assert.Single(await factory.QueryAsync("SELECT job_uuid, job_status, user_name, user_defers_allowed FROM dms.jobinfo WHERE device_uuid = $1 AND job_uuid <> $2", "dev1", "job1"));
         Assert.Equal(1, newJob[1]);
         Assert.Equal("bob", newJob[2]);
+        Assert.Equal(0, newJob[3]);
         Assert.Equal(newJob[0], (await factory.QueryAsync("SELECT last_job_uuid FROM dms.device WHERE device_uuid = $1", "dev1"))[0][0]);
         var copied = await factory.QueryAsync("SELECT t.task_action_type, t.task_operation_order, i.parameter, i.value FROM dms.task t LEFT JOIN dms.taskinfo i ON i.task_uuid = t.task_uuid WHERE t.job_uuid = $1 ORDER BY t.task_operation_order", newJob[0]);
         Assert.Equal(new object[] { 1, 1, "SwVersion", "2.0" }, copied[0]);

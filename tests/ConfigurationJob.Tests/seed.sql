@@ -27,6 +27,8 @@ INSERT INTO jobinfo (job_uuid, device_uuid, created_date, executed_date, job_sta
     ('job7', 'dev6', now(), now(), 5, 'rc7', 'alice', 'PROXY1'),
     ('job8', 'dev7', now(), now(), 5, 'rc8', 'alice', ''),
     ('job9', 'dev8', now(), NULL, 32, NULL, 'alice', NULL);
+-- job1 allows no deferrals, a value its restarted copy must keep.
+UPDATE jobinfo SET user_defers_allowed = 0 WHERE job_uuid = 'job1';
 INSERT INTO otap_job (uuid, identity_uuid, jobinfo_uuid, job_type, jp_uuid, action_type, created_date, modified_date) VALUES
     ('otap7', 'identity', 'job7', 1, 'jp', 1, now(), now());
 INSERT INTO task (task_uuid, job_uuid, task_action_type, task_operation_order) VALUES
