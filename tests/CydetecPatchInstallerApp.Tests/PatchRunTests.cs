@@ -1,8 +1,10 @@
 using System;
+using System.CodeDom.Compiler;
 using System.Diagnostics;
 using System.IO;
 using Cydetec.Patch.InstallerApp.Exceptions;
 using Cydetec.Patch.InstallerApp.Operations;
+using Microsoft.CSharp;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -77,6 +79,27 @@ namespace CydetecPatchInstallerApp.Tests
                 Assert.True(File.Exists(Path.Combine(package.Root, "before.txt")));
                 Assert.True(File.Exists(Path.Combine(package.Root, "after.txt")));
                 Assert.Equal("old-a", File.ReadAllText(Path.Combine(package.BackupDirectory, "a.txt")));
+            }
+        }
+
+        [Fact]
+        public void MajorPackageRunsItsUpgradeProgram()
+        {
+            using (var package = new Package().Registered())
+            {
+                // A .NET program with a file version above the installed 1.0.0; it marks the folder it is given.
+                var compiled = new CSharpCodeProvider().CompileAssemblyFromSource(
+                    new CompilerParameters { GenerateExecutable = true, OutputAssembly = Path.Combine(package.PackageDirectory, "upgrade.exe") },
+                    @"[assembly: System.Reflection.AssemblyFileVersion(""2.0.0.0"")]
+class Upgrade { static void Main(string[] args) { System.IO.File.WriteAllText(System.IO.Path.Combine(args[0], ""upgraded.txt""), ""2.0.0.0""); } }");
+                Assert.False(compiled.Errors.HasErrors);
+                package.WithXml(@"<Content><Upgrade><File>upgrade.exe</File><CommandArgs>{InstallDirectory}</CommandArgs></Upgrade></Content>", type: "MAJOR");
+                var handle = Package.Handle(new AsyncWorker());
+                handle.ReadXml();
+
+                Assert.True(handle.RunUpgradeCommands());
+
+                Assert.Equal("2.0.0.0", File.ReadAllText(package.Install("upgraded.txt")));
             }
         }
 
