@@ -25,6 +25,8 @@ namespace System.Management
         public ManagementObjectCollection Get()
         {
             var processes = new List<ManagementBaseObject>();
+            var bootLine = File.ReadAllLines("/proc/stat").First(line => line.StartsWith("btime "));
+            var boot = DateTimeOffset.FromUnixTimeSeconds(long.Parse(bootLine.Substring(6), CultureInfo.InvariantCulture));
             foreach (var folder in Directory.GetDirectories("/proc"))
             {
                 if (!uint.TryParse(Path.GetFileName(folder), out var processId))
@@ -34,7 +36,7 @@ namespace System.Management
 
                 try
                 {
-                    processes.Add(ReadProcess(folder, processId));
+                    processes.Add(ReadProcess(folder, processId, boot));
                 }
                 catch (IOException)
                 {
@@ -48,7 +50,7 @@ namespace System.Management
         {
         }
 
-        private static ManagementObject ReadProcess(string folder, uint processId)
+        private static ManagementObject ReadProcess(string folder, uint processId, DateTimeOffset boot)
         {
             var name = File.ReadAllText(Path.Combine(folder, "comm")).Trim();
             var commandLine = File.ReadAllText(Path.Combine(folder, "cmdline")).Replace('\0', ' ').Trim();
@@ -59,7 +61,7 @@ namespace System.Management
                 ["__RELPATH"] = $"Win32_Process.Handle=\"{processId}\"",
                 ["Caption"] = name,
                 ["CommandLine"] = commandLine.Length == 0 ? null : commandLine,
-                ["CreationDate"] = ManagementDateTimeConverter.ToDmtfDateTime(StartTime(folder)),
+                ["CreationDate"] = ManagementDateTimeConverter.ToDmtfDateTime(StartTime(folder, boot)),
                 ["CSName"] = Environment.MachineName,
                 ["Description"] = name,
                 ["ExecutablePath"] = executablePath,
@@ -86,15 +88,13 @@ namespace System.Management
 
         /// <summary>
         /// Field 22 of /proc/PID/stat counts clock ticks (100 a second) from boot, given as btime
-        /// in /proc/stat.
+        /// in /proc/stat and read once per query.
         /// </summary>
-        private static DateTime StartTime(string folder)
+        private static DateTime StartTime(string folder, DateTimeOffset boot)
         {
             var stat = File.ReadAllText(Path.Combine(folder, "stat"));
             var fields = stat.Substring(stat.LastIndexOf(')') + 2).Split(' ');
             var ticks = long.Parse(fields[19], CultureInfo.InvariantCulture);
-            var bootLine = File.ReadAllLines("/proc/stat").First(line => line.StartsWith("btime "));
-            var boot = DateTimeOffset.FromUnixTimeSeconds(long.Parse(bootLine.Substring(6), CultureInfo.InvariantCulture));
             return boot.AddSeconds(ticks / 100.0).LocalDateTime;
         }
     }
