@@ -201,6 +201,26 @@ class Upgrade { static void Main(string[] args) { System.IO.File.WriteAllText(Sy
         }
 
         [Fact]
+        public void InstallEntriesWithoutAFileAreSkipped()
+        {
+            using (var package = new Package().Registered())
+            {
+                package.WithScript("before.sh", "echo before > ../before.txt")
+                       .WithScript("after.sh", "echo after > ../after.txt")
+                       .WithXml(@"<Before><Install><CommandArgs>none</CommandArgs></Install><Install><File>before.sh</File></Install></Before>
+<After><Install><CommandArgs>none</CommandArgs></Install><Install><File>after.sh</File></Install></After>");
+                var handle = Package.Handle(new AsyncWorker());
+                handle.ReadXml();
+
+                Assert.True(handle.RunBeforeCommands());
+                Assert.True(handle.RunAfterCommands());
+
+                Assert.True(File.Exists(Path.Combine(package.Root, "before.txt")));
+                Assert.True(File.Exists(Path.Combine(package.Root, "after.txt")));
+            }
+        }
+
+        [Fact]
         public void WildcardsInCommandsAreResolved()
         {
             using (var package = new Package().Registered())
@@ -245,14 +265,17 @@ class Upgrade { static void Main(string[] args) { System.IO.File.WriteAllText(Sy
         {
             using (var package = new Package().Registered())
             using (var sleeper = Process.Start(new ProcessStartInfo("sleep", "301.25") { UseShellExecute = false }))
+            using (var later = Process.Start(new ProcessStartInfo("sleep", "301.5") { UseShellExecute = false }))
             {
-                package.WithXml(@"<Before><KillProcesses><Process>sleep 301.25</Process></KillProcesses></Before>");
+                // Both of the first two names match the first sleeper, which is ended once.
+                package.WithXml(@"<Before><KillProcesses><Process>sleep 301.25</Process><Process>301.25</Process><Process>sleep 301.5</Process></KillProcesses></Before>");
                 var handle = Package.Handle(new AsyncWorker());
                 handle.ReadXml();
 
                 Assert.True(handle.KillProcesses());
 
                 Assert.True(sleeper.WaitForExit(10000));
+                Assert.True(later.WaitForExit(10000));
             }
         }
 

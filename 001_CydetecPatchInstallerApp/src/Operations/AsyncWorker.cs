@@ -40,7 +40,7 @@ namespace Cydetec.Patch.InstallerApp.Operations
 
         readonly BackgroundWorker backgroundWorker;
 
-        private bool pause;
+        private volatile bool pause;
         private bool workerSupportsCancellation = true;
 
         public AsyncWorker()

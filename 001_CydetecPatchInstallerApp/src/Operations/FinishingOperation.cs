@@ -62,9 +62,7 @@ namespace Cydetec.Patch.InstallerApp.Operations
 
                 // Launch Application...
                 var installLocation = model.Component.InstallationInformation.InstallLocation;
-                var filesToInstall = GetModel(model).Install;
-                // Only entries with a File are counted, but the loop indexes the whole Install
-                // list from 0, so the entries with a File are expected to come first.
+                var filesToInstall = GetModel(model).Install.Where(f => f.File != null).ToList();
                 var count = filesToInstall.Where(f => f.File != null).Count();
 
                 for (int i = 0; i < count; i++)
@@ -76,8 +74,8 @@ namespace Cydetec.Patch.InstallerApp.Operations
                     }
 
                     var currentInstall = filesToInstall[i];
-                    // The percentage divides by the full list size rather than by count, e.g.
-                    // entry i = 0 of 4 gives (1 / 4) * 100 = 25.
+                    // The percentage counts only the entries with a file, e.g. entry i = 0 of 4
+                    // gives (1 / 4) * 100 = 25.
                     int pctdone = (int)(((float)(i + 1) / (float)filesToInstall.Count) * 100);
 
                     // start /wait keeps the batch call blocked until the started program exits, so
@@ -134,9 +132,9 @@ namespace Cydetec.Patch.InstallerApp.Operations
                     string launchItemDir = null;
                     PathResolver pathResolver = new PathResolver(PathResolverConfig.DefaultConfig);
                     launchItem = pathResolver.ResolvePath(launchItem, model.Component);
-                    // The working directory is set only when the raw command still contains
-                    // {InstallDirectory} after resolving; otherwise it stays null.
-                    if (launchItem.Contains("{InstallDirectory}"))
+                    // The working directory is set only when the raw command contains
+                    // {InstallDirectory}; otherwise it stays null.
+                    if (GetModel(model).Launch.Command.Contains("{InstallDirectory}"))
                         launchItemDir = installLocation;
                     // The launch result is not checked, so a product that fails to start does not
                     // fail the finishing step.

@@ -50,7 +50,7 @@ namespace Cydetec.Patch.InstallerApp.Operations
             {
                 var target = model.Component.InstallationInformation.InstallLocation;
 
-                var installers = GetModel(model).Install;
+                var installers = GetModel(model).Install.Where(f => f.File != null).ToList();
 
                 // When no entry names a file there is nothing to run, so the step succeeds without
                 // touching progress.
@@ -67,8 +67,8 @@ namespace Cydetec.Patch.InstallerApp.Operations
                     }
 
                     var install = installers[i];
-                    // Progress after finishing entry i, as a percent of all entries: with 4
-                    // installers, the second reports (2 / 4) * 100 = 50.
+                    // Progress after finishing entry i, as a percent of the entries with a file: with
+                    // 4 installers, the second reports (2 / 4) * 100 = 50.
                     var numberOfProgress = (int)((i + 1.0f) / installers.Count * 100);
 
                     // start /wait makes the shell block until the started program exits, so the

@@ -35,9 +35,10 @@ namespace Cydetec.Patch.InstallerApp.Operations
 
             Guard.Throw<FileNotFoundException>(() => !File.Exists(filePath), $"The configuration file {filePath} was not found.");
 
-            // The stream opened here is never disposed, so the file stays open until it is
-            // finalized.
-            return Read(new FileStream(filePath, FileMode.Open, FileAccess.Read));
+            using (var stream = new FileStream(filePath, FileMode.Open, FileAccess.Read))
+            {
+                return Read(stream);
+            }
         }
 
         public virtual InstallPackageModel Read(Stream stream)

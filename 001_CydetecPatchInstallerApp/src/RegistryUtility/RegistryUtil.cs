@@ -23,23 +23,27 @@ namespace Cydetec.Patch.InstallerApp.RegistryUtility
             // On 64-bit Windows only the 32-bit registry view under Wow6432Node is searched, so
             // 64-bit installs are not found.
             string subKey = Environment.Is64BitOperatingSystem ? "Software\\Wow6432Node\\Microsoft\\Windows\\CurrentVersion\\Uninstall" : "Software\\Microsoft\\Windows\\CurrentVersion\\Uninstall";
-            var keys = registryKey?.OpenSubKey(subKey)
+            var uninstallKey = registryKey?.OpenSubKey(subKey);
+            var keys = uninstallKey
                 ?.GetSubKeyNames()
                 .Select((x) =>
                 {
-                    RegistryKey registryKey2 = registryKey.OpenSubKey(subKey + "\\" + x);
-                    return new
+                    using (RegistryKey registryKey2 = registryKey.OpenSubKey(subKey + "\\" + x))
                     {
-                        Name = (string)registryKey2?.GetValue("DisplayName"),
-                        AppVersion = (object)registryKey2?.GetValue("DisplayVersion"),
-                        Publisher = (string)registryKey2?.GetValue("Publisher"),
-                        InstallLocation = (string)registryKey2?.GetValue("InstallLocation"),
-                        UninstallString = registryKey2?.GetValue("UninstallString") as string
-                    };
+                        return new
+                        {
+                            Name = (string)registryKey2?.GetValue("DisplayName"),
+                            AppVersion = (object)registryKey2?.GetValue("DisplayVersion"),
+                            Publisher = (string)registryKey2?.GetValue("Publisher"),
+                            InstallLocation = (string)registryKey2?.GetValue("InstallLocation"),
+                            UninstallString = registryKey2?.GetValue("UninstallString") as string
+                        };
+                    }
                 })
                 .Where(x => x.Name != null)
                 .OrderBy(x => x.Name)
                 .ToList();
+            uninstallKey?.Dispose();
 
             // A match needs a trimmed, case-insensitive name, an existing install folder and a
             // non-empty uninstall string, and the first by name wins.
@@ -51,7 +55,7 @@ namespace Cydetec.Patch.InstallerApp.RegistryUtility
 
             return new RegistryInformation()
             {
-                AppVersion = new Version(registryInfo.AppVersion.ToString()),
+                AppVersion = Version.TryParse(registryInfo.AppVersion?.ToString(), out var appVersion) ? appVersion : null,
                 InstallLocation = registryInfo.InstallLocation,
                 Name = registryInfo.Name,
                 Publisher = registryInfo.Publisher

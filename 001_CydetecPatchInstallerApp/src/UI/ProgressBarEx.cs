@@ -48,10 +48,11 @@ namespace Cydetec.Patch.InstallerApp.UI
 
                     // A zero-height rect would fail here, so Margin must stay below half the
                     // control height.
-                    LinearGradientBrush brush = new LinearGradientBrush(rect, this.BackColor,
-                        this.ForeColor, LinearGradientMode.Vertical);
-
-                    offscreen.FillRectangle(brush, inset, inset, rect.Width, rect.Height);
+                    using (LinearGradientBrush brush = new LinearGradientBrush(rect, this.BackColor,
+                        this.ForeColor, LinearGradientMode.Vertical))
+                    {
+                        offscreen.FillRectangle(brush, inset, inset, rect.Width, rect.Height);
+                    }
                     e.Graphics.DrawImage(offscreenImage, 0, 0);
                 }
             }
