@@ -56,8 +56,12 @@ public class CreateNewJobCommandHandler : ICommandHandler<RestartJobCommand, Bas
         CancellationToken cancellationToken)
     {
         baseResponse.Data ??= new();
-        var validationResults = await Task.WhenAll(
-            request.JobUuidList.Select(jobUuid => ValidateJobUuid(jobUuid, cancellationToken)));
+        // One identifier at a time: every rule looks jobs up through the same repository context.
+        var validationResults = new List<(string JobUuid, FluentValidation.Results.ValidationResult Result)>();
+        foreach (string jobUuid in request.JobUuidList)
+        {
+            validationResults.Add(await ValidateJobUuid(jobUuid, cancellationToken));
+        }
 
         var failedJobsWithRadios = await GetFailedJobsWithRadios(validationResults, cancellationToken);
 
@@ -71,21 +75,25 @@ public class CreateNewJobCommandHandler : ICommandHandler<RestartJobCommand, Bas
 
     /// <summary>
     /// An error outside ErrorsForUnknownDevices means a job record exists, so its device name and
-    /// TEI can be looked up.
+    /// TEI can be looked up, one job at a time on the shared repository context.
     /// </summary>
-    private async Task<ReturnInfo[]> GetFailedJobsWithRadios((string JobUuid, FluentValidation.Results.ValidationResult Result)[] validationResults, CancellationToken cancellationToken)
+    private async Task<List<ReturnInfo>> GetFailedJobsWithRadios(List<(string JobUuid, FluentValidation.Results.ValidationResult Result)> validationResults, CancellationToken cancellationToken)
     {
-        return await Task.WhenAll(
-            validationResults.Where(x =>
-            x.Result.Errors.Any(y => !ValidationStatus.ErrorsForUnknownDevices.Contains(y.ErrorMessage)))
-            .Select(x => CreateReturnInfoWithRadioDetails(
-            x.JobUuid, x.Result.Errors.Select(y => y.ErrorMessage), cancellationToken)));
+        var failedJobsWithRadios = new List<ReturnInfo>();
+        foreach (var failedJob in validationResults.Where(x =>
+            x.Result.Errors.Any(y => !ValidationStatus.ErrorsForUnknownDevices.Contains(y.ErrorMessage))))
+        {
+            failedJobsWithRadios.Add(await CreateReturnInfoWithRadioDetails(
+                failedJob.JobUuid, failedJob.Result.Errors.Select(y => y.ErrorMessage), cancellationToken));
+        }
+
+        return failedJobsWithRadios;
     }
 
     /// <summary>
     /// These errors mean there is no job to read, so the device fields are reported as "Unknown".
     /// </summary>
-    private static IEnumerable<ReturnInfo> GetFailedJobsWithoutRadios((string JobUuid, FluentValidation.Results.ValidationResult Result)[] validationResults)
+    private static IEnumerable<ReturnInfo> GetFailedJobsWithoutRadios(List<(string JobUuid, FluentValidation.Results.ValidationResult Result)> validationResults)
     {
         return validationResults.Where(x =>
             x.Result.Errors.Any(y => ValidationStatus.ErrorsForUnknownDevices.Contains(y.ErrorMessage)))
@@ -129,9 +137,12 @@ public class CreateNewJobCommandHandler : ICommandHandler<RestartJobCommand, Bas
         CancellationToken cancellationToken)
     {
         // Every CreateResponse call adds to and returns the same baseResponse, so the first result
-        // holds every entry.
-        var processedJobs = await Task.WhenAll(jobs.Select(job =>
-            CreateResponse(job, userName!, baseResponse, cancellationToken)));
+        // holds every entry. The jobs are added one at a time, as they share the repository context.
+        var processedJobs = new List<BaseResponse<List<ReturnInfo>>>();
+        foreach (Job job in jobs)
+        {
+            processedJobs.Add(await CreateResponse(job, userName!, baseResponse, cancellationToken));
+        }
 
         return processedJobs.First();
     }
