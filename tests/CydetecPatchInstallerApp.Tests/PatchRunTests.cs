@@ -265,9 +265,10 @@ class Upgrade { static void Main(string[] args) { System.IO.File.WriteAllText(Sy
         {
             using (var package = new Package().Registered())
             using (var sleeper = Process.Start(new ProcessStartInfo("sleep", "301.25") { UseShellExecute = false }))
+            using (var second = Process.Start(new ProcessStartInfo("sleep", "301.25") { UseShellExecute = false }))
             using (var later = Process.Start(new ProcessStartInfo("sleep", "301.5") { UseShellExecute = false }))
             {
-                // Both of the first two names match the first sleeper, which is ended once.
+                // Both of the first two names match both 301.25 sleepers, and each is ended once.
                 package.WithXml(@"<Before><KillProcesses><Process>sleep 301.25</Process><Process>301.25</Process><Process>sleep 301.5</Process></KillProcesses></Before>");
                 var handle = Package.Handle(new AsyncWorker());
                 handle.ReadXml();
@@ -275,6 +276,7 @@ class Upgrade { static void Main(string[] args) { System.IO.File.WriteAllText(Sy
                 Assert.True(handle.KillProcesses());
 
                 Assert.True(sleeper.WaitForExit(10000));
+                Assert.True(second.WaitForExit(10000));
                 Assert.True(later.WaitForExit(10000));
             }
         }

@@ -60,12 +60,12 @@ namespace Cydetec.Patch.InstallerApp.Operations
                 // Matching is a case-sensitive substring test on the command line, so a short name
                 // can match unrelated processes. A process matching several names is ended once.
                 var foundProcesses = processes.Where(process => process != null).SelectMany(process => ProcessRunCheck.GetProcesses().Where(p => p.Properties.Any(s => s.CommandLine.Contains(process)))
-                    .Select(p => new
+                    .SelectMany(p => p.Properties.Where(property => property.CommandLine.Contains(process)).Select(property => new
                     {
-                        PID = p.Properties.First(property => property.CommandLine.Contains(process)).PID.Value,
+                        PID = property.PID.Value,
                         p.Name,
                         Properties = p.Properties.ToList(),
-                    })).GroupBy(p => p.PID).Select(group => group.First()).ToList();
+                    }))).GroupBy(p => p.PID).Select(group => group.First()).ToList();
 
                 for (int i = 0; i < foundProcesses.Count(); i++)
                 {
