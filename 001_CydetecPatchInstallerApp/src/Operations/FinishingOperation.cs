@@ -63,7 +63,7 @@ namespace Cydetec.Patch.InstallerApp.Operations
                 // Launch Application...
                 var installLocation = model.Component.InstallationInformation.InstallLocation;
                 var filesToInstall = GetModel(model).Install.Where(f => f.File != null).ToList();
-                var count = filesToInstall.Where(f => f.File != null).Count();
+                var count = filesToInstall.Count;
 
                 for (int i = 0; i < count; i++)
                 {

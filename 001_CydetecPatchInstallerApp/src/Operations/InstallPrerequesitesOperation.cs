@@ -54,7 +54,7 @@ namespace Cydetec.Patch.InstallerApp.Operations
 
                 // When no entry names a file there is nothing to run, so the step succeeds without
                 // touching progress.
-                if (!installers.Any(f => f.File != null))
+                if (installers.Count == 0)
                 {
                     return true;
                 }

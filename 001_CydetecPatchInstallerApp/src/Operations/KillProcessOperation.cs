@@ -59,7 +59,7 @@ namespace Cydetec.Patch.InstallerApp.Operations
 
                 // Matching is a case-sensitive substring test on the command line, so a short name
                 // can match unrelated processes. A process matching several names is ended once.
-                var foundProcesses = processes.Where(process => process != null).SelectMany(process => ProcessRunCheck.GetProcesses().Where(p => p.Properties.Any(s => s.CommandLine.Contains(process)))
+                var foundProcesses = processes.Where(process => process != null).SelectMany(process => ProcessRunCheck.GetProcesses()
                     .SelectMany(p => p.Properties.Where(property => property.CommandLine.Contains(process)).Select(property => new
                     {
                         PID = property.PID.Value,
