@@ -30,7 +30,7 @@ public class Job : BaseEntity
     /// Builds a fresh pending job from this one; Uuid, Result, ExecutedAt and OtapJobUuid are left
     /// unset, and the interface is forced to SERIAL whatever the source used.
     /// </summary>
-    public Job CreateJobToRertrigger(string userName)
+    public Job CreateJobToRetrigger(string userName)
     {
         // ConfigurationBefore and Radio are the same instances as in this job, not copies.
         Job newJob = new()

@@ -156,7 +156,7 @@ public class CreateNewJobCommandHandler : ICommandHandler<RestartJobCommand, Bas
     {
         // The original job stays as it is. A new job derived from it for the user is added
         // instead.
-        Job newJob = job.CreateJobToRertrigger(userName);
+        Job newJob = job.CreateJobToRetrigger(userName);
         ReturnInfo returnInfo;
 
         // If adding the job throws, the exception message becomes a "Failed" entry for this job
