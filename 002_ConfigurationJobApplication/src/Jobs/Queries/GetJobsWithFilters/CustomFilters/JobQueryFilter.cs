@@ -60,7 +60,7 @@ public class JobQueryFilter : IQueryFilter<Job>
     }
 
     // Filter : Is Not an OTAP Job
-    private Expression<Func<Job, bool>> GetIsOtapJobFilter()
+    private Expression<Func<Job, bool>> GetIsNotOtapJobFilter()
     {
         return x => (x.OtapJobUuid == null) == IsNotOtapJob;
     }
@@ -72,7 +72,7 @@ public class JobQueryFilter : IQueryFilter<Job>
     }
 
     // Filter: Radio not codeplug modified
-    public Expression<Func<Job, bool>> GetIsRadioNotCodeplugModifiedilter()
+    public Expression<Func<Job, bool>> GetIsRadioNotCodeplugModifiedFilter()
     {
         // Negated so that a true flag keeps radios whose codeplug was not modified.
         return j => (!j.Radio.CodeplugModified == IsRadioNotCodeplugModified);
@@ -95,8 +95,8 @@ public class JobQueryFilter : IQueryFilter<Job>
             {
                 new(IsErrorCodeSupported, GetIsErrorCodeSupportedFilter),
                 new(IsLastJob, GetIsLastJobFilter),
-                new(IsNotOtapJob, GetIsOtapJobFilter),
-                new(IsRadioNotCodeplugModified, GetIsRadioNotCodeplugModifiedilter),
+                new(IsNotOtapJob, GetIsNotOtapJobFilter),
+                new(IsRadioNotCodeplugModified, GetIsRadioNotCodeplugModifiedFilter),
                 new(IsNotAlusLocked, GetIsNotAlusLockedFilter),
                 new(IsNotPerformedByWiFi, GetIsNotPerformedByWiFiFilter)
             }.Where(x => x.Value.HasValue).Select(x => x.Expression());
