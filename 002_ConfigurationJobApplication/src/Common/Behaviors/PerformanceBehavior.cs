@@ -24,7 +24,7 @@ namespace ConfigurationJob.Application.Common.Behaviors
 
             _timer.Stop();
 
-            long ELAPSED_MILLISECONDS_THRESHOLD = 500;
+            const long ELAPSED_MILLISECONDS_THRESHOLD = 500;
 
             var elapsedMilliseconds = _timer.ElapsedMilliseconds;
 

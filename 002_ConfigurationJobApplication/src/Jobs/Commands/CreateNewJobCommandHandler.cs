@@ -141,7 +141,7 @@ public class CreateNewJobCommandHandler : ICommandHandler<RestartJobCommand, Bas
         var processedJobs = new List<BaseResponse<List<ReturnInfo>>>();
         foreach (Job job in jobs)
         {
-            processedJobs.Add(await CreateResponse(job, userName!, baseResponse, cancellationToken));
+            processedJobs.Add(await CreateResponse(job, userName, baseResponse, cancellationToken));
         }
 
         return processedJobs.First();
@@ -169,7 +169,7 @@ public class CreateNewJobCommandHandler : ICommandHandler<RestartJobCommand, Bas
         }
         catch (Exception e)
         {
-            returnInfo = CreateReturnInfo(job.Radio.Name, job.Radio.Tei, "Failed", job.Uuid, new[] { e!.Message });
+            returnInfo = CreateReturnInfo(job.Radio.Name, job.Radio.Tei, "Failed", job.Uuid, new[] { e.Message });
         }
 
         baseResponse.Data ??= new();
@@ -189,7 +189,7 @@ public class CreateNewJobCommandHandler : ICommandHandler<RestartJobCommand, Bas
             TEI = TEI,
             Status = Status,
             JobUUid = JobUuid,
-            DetailCodes = DetailCodes!
+            DetailCodes = DetailCodes
         };
     }
 }

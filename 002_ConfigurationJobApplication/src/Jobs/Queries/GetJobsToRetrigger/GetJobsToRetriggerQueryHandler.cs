@@ -7,18 +7,16 @@ namespace ConfigurationJob.Application.Jobs.Queries.GetJobsToRetrigger;
 /// </summary>
 public class GetJobsToRetriggerQueryHandler : IQueryHandler<GetJobsToRetriggerQuery, List<RetriggerJobResult>>
 {
-    private IJobRepositoryAsync _jobRepositoryAsync;
+    private readonly IJobRepositoryAsync _jobRepositoryAsync;
 
     public GetJobsToRetriggerQueryHandler(IJobRepositoryAsync jobRepositoryAsync)
     {
-        this._jobRepositoryAsync = jobRepositoryAsync;
+        _jobRepositoryAsync = jobRepositoryAsync;
     }
 
     public async Task<List<RetriggerJobResult>> Handle(GetJobsToRetriggerQuery request, CancellationToken cancellationToken)
     {
         // The folder list is passed on unchanged, null included.
-        var result = await _jobRepositoryAsync.GetJobsToRetrigger(request.InFolders, cancellationToken);
-
-        return result;
+        return await _jobRepositoryAsync.GetJobsToRetrigger(request.InFolders, cancellationToken);
     }
 }
