@@ -90,7 +90,7 @@ public abstract class GenericRepositoryAsync<TDao> where TDao : BaseDao
     /// Marks only LastJobUuid as modified on the device. A detached device is attached first unless
     /// another instance with the same DeviceUuid is already tracked, which throws DataException.
     /// </summary>
-    protected virtual void InternalUpdateOneFieldAsync(Device entity)
+    protected virtual void InternalUpdateOneField(Device entity)
     {
         EntityEntry<Device> entry = _dbContext.Entry(entity);
         if (entry.State == EntityState.Detached)

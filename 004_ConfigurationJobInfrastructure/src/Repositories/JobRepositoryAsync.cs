@@ -52,7 +52,7 @@ namespace ConfigurationJob.Infrastructure.Repositories
             // Only the device's last-job pointer is written, so each device records the job added
             // most recently through this method.
             deviceToUpdate.LastJobUuid = addedJob.JobUuid;
-            InternalUpdateOneFieldAsync(deviceToUpdate);
+            InternalUpdateOneField(deviceToUpdate);
 
             return _mapper.Map<Job>(addedJob);
         }
