@@ -72,7 +72,7 @@ public abstract class GenericRepositoryAsync<TDao> where TDao : BaseDao
     /// </summary>
     protected async ValueTask<IReadOnlyList<TDao>> InternalGetAllAsync(Expression<Func<TDao, bool>> predicate, CancellationToken cancellationToken)
     {
-        return await ValueTask.FromResult(await DbSet.Where(predicate).ToListAsync(cancellationToken));
+        return await DbSet.Where(predicate).ToListAsync(cancellationToken);
     }
 
     protected async ValueTask<IQueryable<TDao>> InternalGetAllAsyncFiltered(Expression<Func<TDao, bool>> predicate, CancellationToken cancellationToken)

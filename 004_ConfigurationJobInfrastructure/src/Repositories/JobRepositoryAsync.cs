@@ -72,11 +72,9 @@ namespace ConfigurationJob.Infrastructure.Repositories
         {
             var jobs = await GetAllAsync(cancellationToken);
 
-            var j = jobs.Where(x => x.Uuid.Equals(uuid))
-                        .Select(x => new JobDataRequiredForResponse { Tei = x.Radio.Tei, DeviceName = x.Radio.Name })
-                        .First();
-
-            return j;
+            return jobs.Where(x => x.Uuid.Equals(uuid))
+                       .Select(x => new JobDataRequiredForResponse { Tei = x.Radio.Tei, DeviceName = x.Radio.Name })
+                       .First();
         }
 
         private sealed record FailedJobDetails(
@@ -208,7 +206,6 @@ namespace ConfigurationJob.Infrastructure.Repositories
             var folderUuids = jobs
                 .Select(job => job.FolderUuid)
                 .Where(uuid => !string.IsNullOrEmpty(uuid))
-                .Select(uuid => uuid!)
                 .Distinct()
                 .ToList();
 
