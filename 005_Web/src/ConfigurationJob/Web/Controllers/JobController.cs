@@ -23,9 +23,9 @@ public class JobController(IMediator mediator) : ApiControllerBase(mediator)
     /// POST rather than GET so the query can be bound from the JSON body.
     /// </summary>
     [HttpPost("GetJobsToRetrigger")]
-    public async ValueTask<ActionResult> GetFailedJobsForUser([FromBody] GetJobsToRetriggerQuery query, CancellationToken cancellationToken)
+    public async ValueTask<ActionResult> GetJobsToRetrigger([FromBody] GetJobsToRetriggerQuery query, CancellationToken cancellationToken)
     {
-        List<RetriggerJobResult> retriggerJobResults = await this._mediator.Send(query, cancellationToken);
+        List<RetriggerJobResult> retriggerJobResults = await _mediator.Send(query, cancellationToken);
         return Ok(retriggerJobResults);
     }
 }
