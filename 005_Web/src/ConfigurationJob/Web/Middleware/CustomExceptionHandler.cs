@@ -24,7 +24,7 @@ public class CustomExceptionHandler : IExceptionHandler
         var errorResponse = new BaseResponse<string>
         {
             Succeeded = false,
-            Message = exception?.Message,
+            Message = exception.Message,
         };
 
         // Only CustomValidationException carries per-field Errors; other exceptions reply with the
