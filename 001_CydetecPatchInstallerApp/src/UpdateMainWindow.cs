@@ -79,7 +79,7 @@ namespace Cydetec.Patch.InstallerApp
             // All worker events are wired before the worker is handed to HandleFileOperations, so
             // no progress report is raised before a handler is attached.
             asyncWorker.SetProgressTextEventHandler += SetProgressText;
-            asyncWorker.ReportProgressEventHandler += SetMajorProgresBarValue;
+            asyncWorker.ReportProgressEventHandler += SetMajorProgressBarValue;
             asyncWorker.ReportSubProgressEventHandler += SetMinorProgressBarValue;
             asyncWorker.CancelEventHandler += Cancel;
             asyncWorker.ReportProgressStateEventHandler += SetMajorProgressBarColors;
@@ -668,13 +668,13 @@ namespace Cydetec.Patch.InstallerApp
         }
 
         /// <summary>
-        /// Sets the value of major ProgresBar object on form
+        /// Sets the value of major ProgressBar object on form
         /// </summary>
         /// <param name="sender">The caller object</param>
         /// <param name="e">The <see cref="EventArgs"/></param>
         /// <param name="percentageComplete">The complete percent to set on routine</param>
         /// <param name="state">The object to set the appropriate color object</param>
-        private void SetMajorProgresBarValue(object sender, EventArgs e, int percentageComplete, ProgressStates.BaseStateColor state = null)
+        private void SetMajorProgressBarValue(object sender, EventArgs e, int percentageComplete, ProgressStates.BaseStateColor state = null)
         {
             Invoke((MethodInvoker)delegate
             {
@@ -694,7 +694,7 @@ namespace Cydetec.Patch.InstallerApp
         }
 
         /// <summary>
-        /// Sets the major colors ProgresBar object on form
+        /// Sets the major colors ProgressBar object on form
         /// </summary>
         /// <param name="sender">The caller object</param>
         /// <param name="e">The <see cref="EventArgs"/></param>
@@ -712,7 +712,7 @@ namespace Cydetec.Patch.InstallerApp
                 {
                     // No state is passed, so this call does not come back into
                     // SetMajorProgressBarColors.
-                    SetMajorProgresBarValue(this, EventArgs.Empty, 100);
+                    SetMajorProgressBarValue(this, EventArgs.Empty, 100);
                     SetMinorProgressBarValue(this, EventArgs.Empty, 0);
                 }
 
@@ -721,12 +721,12 @@ namespace Cydetec.Patch.InstallerApp
         }
 
         /// <summary>
-        /// Sets the value of minor ProgresBar object on form
+        /// Sets the value of minor ProgressBar object on form
         /// </summary>
         /// <param name="sender">The caller object</param>
         /// <param name="e">The <see cref="EventArgs"/></param>
         /// <param name="percentageComplete">The complete percent to set on routine</param>
-        /// <param name="text">The optional string tooltip to set on the Minor ProgresBar</param>
+        /// <param name="text">The optional string tooltip to set on the Minor ProgressBar</param>
         private void SetMinorProgressBarValue(object sender, EventArgs e, int percentageComplete, string text = null)
         {
             Invoke((MethodInvoker)delegate

@@ -72,9 +72,9 @@ namespace Cydetec.Patch.InstallerApp.Operations
 
             // The writer is neither flushed nor disposed, so buffered output may not yet be in the
             // stream.
-            var xmlMsgHeaderWriter = XmlWriter.Create(stream, settings);
+            var xmlWriter = XmlWriter.Create(stream, settings);
 
-            serializer.Serialize(xmlMsgHeaderWriter, model, ns);
+            serializer.Serialize(xmlWriter, model, ns);
 
             // The stream is returned positioned at its end; callers must seek back to 0 before
             // reading it.

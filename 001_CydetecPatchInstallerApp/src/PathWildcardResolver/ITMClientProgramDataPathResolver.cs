@@ -53,18 +53,18 @@ namespace Cydetec.Patch.InstallerApp.PathWildcardResolver
         {
             var lines = File.ReadAllLines(ResolveEclipseIniFilePath(iTMClientInstallationPath)).ToList();
 
-            var ConfigurationLineFlag = false;
+            var configurationLineFlag = false;
             var programDataPath = string.Empty;
 
             foreach (string line in lines)
             {
-                if (ConfigurationLineFlag)
+                if (configurationLineFlag)
                 {
                     programDataPath = line;
                     break;
                 }
 
-                ConfigurationLineFlag = line.Contains("-configuration");
+                configurationLineFlag = line.Contains("-configuration");
             }
             // If no such line exists, programDataPath stays empty and this throws, which sends
             // GetPath to its fallback.

@@ -7,9 +7,9 @@ namespace Cydetec.Patch.InstallerApp.PathWildcardResolver
     /// </summary>
     public class InstallDirectoryPathResolver : IPathWildcardResolver
     {
-        public string GetPath(ComponentModel installationPath)
+        public string GetPath(ComponentModel componentModel)
         {
-            return installationPath.InstallationInformation.InstallLocation;
+            return componentModel.InstallationInformation.InstallLocation;
         }
 
         public string GetWildcard()

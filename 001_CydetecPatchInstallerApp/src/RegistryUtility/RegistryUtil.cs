@@ -28,15 +28,15 @@ namespace Cydetec.Patch.InstallerApp.RegistryUtility
                 ?.GetSubKeyNames()
                 .Select((x) =>
                 {
-                    using (RegistryKey registryKey2 = registryKey.OpenSubKey(subKey + "\\" + x))
+                    using (RegistryKey applicationKey = registryKey.OpenSubKey(subKey + "\\" + x))
                     {
                         return new
                         {
-                            Name = (string)registryKey2?.GetValue("DisplayName"),
-                            AppVersion = (object)registryKey2?.GetValue("DisplayVersion"),
-                            Publisher = (string)registryKey2?.GetValue("Publisher"),
-                            InstallLocation = (string)registryKey2?.GetValue("InstallLocation"),
-                            UninstallString = registryKey2?.GetValue("UninstallString") as string
+                            Name = (string)applicationKey?.GetValue("DisplayName"),
+                            AppVersion = applicationKey?.GetValue("DisplayVersion"),
+                            Publisher = (string)applicationKey?.GetValue("Publisher"),
+                            InstallLocation = (string)applicationKey?.GetValue("InstallLocation"),
+                            UninstallString = applicationKey?.GetValue("UninstallString") as string
                         };
                     }
                 })

@@ -4,7 +4,7 @@ using Cydetec.Patch.InstallerApp.Operations.EventHandlers.ProgressStates;
 namespace Cydetec.Patch.InstallerApp.Operations.EventHandlers
 {
     /**
- * Delegate that handles the event when an asynchronous process ha sreported progress.
+ * Delegate that handles the event when an asynchronous process has reported progress.
  */
     public delegate void ReportProgressStateEventHandler(Object sender, EventArgs e, BaseStateColor state);
 }
