@@ -45,7 +45,7 @@ namespace Cydetec.Patch.InstallerApp.Languages
                     return null;
                 }
                 var xml = new XmlDocument();
-                xml.Load(Path.Combine(configLocation, "config.xml"));
+                xml.Load(path);
                 var node = xml.SelectSingleNode(ITMProxyLanguageSetting);
                 if (node == null)
                 {

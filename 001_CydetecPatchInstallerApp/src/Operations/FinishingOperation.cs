@@ -63,9 +63,8 @@ namespace Cydetec.Patch.InstallerApp.Operations
                 // Launch Application...
                 var installLocation = model.Component.InstallationInformation.InstallLocation;
                 var filesToInstall = GetModel(model).Install.Where(f => f.File != null).ToList();
-                var count = filesToInstall.Count;
 
-                for (int i = 0; i < count; i++)
+                for (int i = 0; i < filesToInstall.Count; i++)
                 {
                     // Aborted?
                     if (asyncWorker.CancellationPending())
@@ -76,7 +75,7 @@ namespace Cydetec.Patch.InstallerApp.Operations
                     var currentInstall = filesToInstall[i];
                     // The percentage counts only the entries with a file, e.g. entry i = 0 of 4
                     // gives (1 / 4) * 100 = 25.
-                    int pctdone = (int)(((float)(i + 1) / (float)filesToInstall.Count) * 100);
+                    int pctdone = (int)((float)(i + 1) / filesToInstall.Count * 100);
 
                     // start /wait keeps the batch call blocked until the started program exits, so
                     // its exit code can be checked.

@@ -191,19 +191,12 @@ namespace Cydetec.Patch.InstallerApp.Operations
         /// </summary>
         public virtual void CancelAsync()
         {
-            try
+            if (this.asyncWorker.GetWorkerSupportsCancellation())
             {
-                if (this.asyncWorker.GetWorkerSupportsCancellation())
+                if (!this.asyncWorker.CancellationPending())
                 {
-                    if (!this.asyncWorker.CancellationPending())
-                    {
-                        this.asyncWorker.CancelAsync();
-                    }
+                    this.asyncWorker.CancelAsync();
                 }
-            }
-            catch (Exception)
-            {
-                throw;
             }
         }
 

@@ -48,8 +48,6 @@ namespace Cydetec.Patch.InstallerApp.Operations
 
             try
             {
-                var target = model.Component.InstallationInformation.InstallLocation;
-
                 var installers = GetModel(model).Install.Where(f => f.File != null).ToList();
 
                 // When no entry names a file there is nothing to run, so the step succeeds without

@@ -47,8 +47,6 @@ namespace Cydetec.Patch.InstallerApp.Operations
 
             try
             {
-                var target = model.Component.InstallationInformation.InstallLocation;
-
                 var processes = GetModel(model).KillProcesses;
 
                 // An empty list, or one holding only nulls, leaves nothing to match.
@@ -67,7 +65,7 @@ namespace Cydetec.Patch.InstallerApp.Operations
                         Properties = p.Properties.ToList(),
                     }))).GroupBy(p => p.PID).Select(group => group.First()).ToList();
 
-                for (int i = 0; i < foundProcesses.Count(); i++)
+                for (int i = 0; i < foundProcesses.Count; i++)
                 {
                     if (asyncWorker.CancellationPending())
                     {
