@@ -12,7 +12,7 @@ namespace Cydetec.Patch.InstallerApp.Operations
         /// <summary>
         /// One engine per operation instance, shared by Copy and Delete and by any derived class.
         /// </summary>
-        protected ProcessFileEngine fileUtil = new ProcessFileEngine();
+        protected ProcessFileEngine processFileEngine = new ProcessFileEngine();
 
         public abstract bool DoIt(AsyncWorker asyncWorker, Model.InstallPackageModel model);
 
@@ -37,7 +37,7 @@ namespace Cydetec.Patch.InstallerApp.Operations
             Guard.ThrowIfNull(logger, nameof(logger));
             Guard.ThrowIfNull(asyncWorker, nameof(asyncWorker));
 
-            this.fileUtil.Copy(sourceFileName, destFileName, logger, asyncWorker);
+            this.processFileEngine.Copy(sourceFileName, destFileName, logger, asyncWorker);
         }
 
         /// <summary>
@@ -50,7 +50,7 @@ namespace Cydetec.Patch.InstallerApp.Operations
             Guard.ThrowIfNull(logger, nameof(logger));
             Guard.ThrowIfNull(asyncWorker, nameof(asyncWorker));
 
-            this.fileUtil.Delete(fileName, logger, asyncWorker);
+            this.processFileEngine.Delete(fileName, logger, asyncWorker);
         }
     }
 }
